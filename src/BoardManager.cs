@@ -5,10 +5,8 @@ using System.Collections.Generic;
 #endregion using System
 
 #region using Xamarin
-using Android.Media;
 using Android.Views;
 using Android.Content;
-using Android.Runtime;
 using Android.Widget;
 
 #endregion using Xamarin
