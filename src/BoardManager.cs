@@ -1340,11 +1340,11 @@ namespace LotuserLib
                 case 6:
                 case 14:
                     // With COL_B = 5 this is (int)(2 - 0.5f) = 1. Tiles in columns 0..1 close
-                    // upward and tiles in 3..4 close downward. A tile in column 1 still counts as
-                    // the upper half in the mixed case below.
+                    // upward and tiles in 3..4 close downward. Two tiles in the same half, column 1
+                    // included in the upper one, are removed in order, as for levels 2 and 3.
                     middlePoint = (int)(COL_B / 2 - 0.5f);
-                    if (tile1.m_nCol < middlePoint &&
-                        tile2.m_nCol < middlePoint)
+                    if (tile1.m_nCol <= middlePoint &&
+                        tile2.m_nCol <= middlePoint)
                     {
                         if (tile1.m_nCol > tile2.m_nCol)
                         {
@@ -1373,8 +1373,8 @@ namespace LotuserLib
                     }
                     else
                     {
-                        // The two tiles are on different halves or on the midline. Each closes
-                        // toward its own side, so the order of the two calls does not matter.
+                        // The two tiles are on different halves. Each closes toward its own
+                        // side, so the order of the two calls does not matter.
                         if (tile1.m_nCol <= middlePoint)
                         {
                             GoToDirection(DirectionAlign.UP, tile1.m_nRow, tile1.m_nCol, true);
@@ -1397,10 +1397,10 @@ namespace LotuserLib
                 case 7:
                 case 12:
                     // With ROW_B = 10 this is (int)(5 - 0.5f) = 4. Rows 0..4 close left and rows
-                    // 5..9 close right.
+                    // 5..9 close right; two tiles in the same half are removed in order.
                     middlePoint = (int)(ROW_B / 2 - 0.5f);
-                    if (tile1.m_nRow < middlePoint &&
-                        tile2.m_nRow < middlePoint)
+                    if (tile1.m_nRow <= middlePoint &&
+                        tile2.m_nRow <= middlePoint)
                     {
                         if (tile1.m_nRow > tile2.m_nRow)
                         {

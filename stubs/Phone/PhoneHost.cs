@@ -168,13 +168,14 @@ namespace Phone
 
         /// <summary>
         /// Each view on the screen by id, with its text and, when so, that it is disabled; list rows too.
+        /// A blank line ends it.
         /// </summary>
         public string Screen(string title)
         {
             Settle();
             StringBuilder text = new StringBuilder("== " + title + " ==\n");
             OnUiThread(() => Print(Activity.ContentView, 0, text));
-            return text.ToString();
+            return text.Append('\n').ToString();
         }
 
         void Print(View view, int depth, StringBuilder text)
@@ -238,7 +239,7 @@ namespace Phone
             return view.Id == 0 ? null : Activity.LayoutInflater.ResourceName("Id", view.Id);
         }
 
-        static void OnUiThread(Action action)
+        internal static void OnUiThread(Action action)
         {
             Exception error = null;
             using (ManualResetEventSlim done = new ManualResetEventSlim())
@@ -263,7 +264,7 @@ namespace Phone
             }
         }
 
-        static void OnGameThread(Action action)
+        internal static void OnGameThread(Action action)
         {
             BlockOnGameThread.Invoke(null, new object[] { action });
         }
