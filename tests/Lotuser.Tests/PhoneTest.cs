@@ -209,6 +209,7 @@ namespace Lotuser.Tests
             CoinManager.GetInstance().AddCoin(-CoinManager.GetInstance().Coin);
             SoundManager.GetInstance().IsMusicEnable = true;
             SoundManager.GetInstance().IsSfxEnable = true;
+            SoundManager.CanPlayMusic = true;
             Game.PlayerScoreManager.Clear();
             Game.TempPlayerScore = null;
             Game.IsHasScore = false;
