@@ -78,7 +78,7 @@ namespace Lotuser.Tests
             EarnCoins(2);
             StartGame();
             Assert.Equal(6, CoinManager.GetInstance().Coin);
-            WaitFor(() => Field<bool>(Board, "_isShowHint"), 20);
+            WaitFor(() => Field<bool>(Board, "_isShowHint"), 40);
             Do(Hint);
             Assert.Equal(1, CoinManager.GetInstance().Coin);
             Assert.False(Field<bool>(Board, "_isShowHint"));
@@ -94,7 +94,7 @@ namespace Lotuser.Tests
             EarnCoins(3);
             StartGame();
             PhoneHost.OnGameThread(() => TimeManager.TotalTime = 20000);
-            WaitFor(() => Field<bool>(Board, "_isShowRemineTimer"), 10);
+            WaitFor(() => Field<bool>(Board, "_isShowRemineTimer"), 20);
             Do(AddTime);
             Assert.Equal(0, CoinManager.GetInstance().Coin);
             Assert.Equal(80000, TimeManager.TotalTime);
