@@ -810,7 +810,7 @@ namespace LotuserLib
 
             // Touches past the right or bottom edge of the board are ignored.
             // ProcessPressedOnBoard rejects out-of-range indices.
-            if (x - Start_X > ROW_B * WIDTH_B || y - Start_Y > COL_B * HEIGHT_B)
+            if (x - Start_X >= ROW_B * WIDTH_B || y - Start_Y >= COL_B * HEIGHT_B)
             {
                 return;
             }
@@ -854,7 +854,7 @@ namespace LotuserLib
                 ProcessAddTimeSecond(60);
             }
 
-            if (x - Start_X > ROW_B * WIDTH_B || y - Start_Y > COL_B * HEIGHT_B)
+            if (x - Start_X >= ROW_B * WIDTH_B || y - Start_Y >= COL_B * HEIGHT_B)
             {
                 return;
             }
@@ -1541,7 +1541,7 @@ namespace LotuserLib
                 }
                 else
                 {
-                    ScoreManager.GetInstance().AddToScore(1100, 1);
+                    ScoreManager.GetInstance().AddToScore(100, 1);
                 }
             }
         }

@@ -92,11 +92,15 @@ namespace LotuserLib
             return 1;
         }
         /// <summary>
-        /// Begins a fresh count-up and abandons any one still running: the part already added stays
-        /// in the score and the remainder of the earlier add is lost.
+        /// Begins a fresh count-up that also takes over what a running one has not yet added, so
+        /// no points are lost.
         /// </summary>
         public void AddToScore(int score, float totalAddTimeSecond)
         {
+            if (_isAdding)
+            {
+                score += _addScore - (int)_tempScore;
+            }
             _isAdding = true;
             _addScore = score;
             _totalAddTimeSecond = totalAddTimeSecond;
@@ -183,11 +187,10 @@ namespace LotuserLib
                 // score rises smoothly without drift. Example: adding 100 over 0.5 s, after 250 ms
                 // the running credit is 250*100/500 = 50.
                 _score -= (int)_tempScore;
-                _tempScore = (float)(_timeToAdd * _addScore) / (_totalAddTimeSecond * 1000);
+                _tempScore = Math.Min(_addScore, (float)(_timeToAdd * _addScore) / (_totalAddTimeSecond * 1000));
                 _score += (int)_tempScore;
-                // Ending the add depends on reaching the time limit, and the last increment is not
-                // clamped: a frame that overshoots credits a little more than _addScore (for 100
-                // over 500 ms, a final _timeToAdd of 510 gives 102).
+                // The credit is capped at _addScore, so a frame that overshoots the time limit
+                // adds no more than the amount.
                 if (_timeToAdd >= _totalAddTimeSecond * 1000)
                 {
                     _isAdding = false;
@@ -235,8 +238,8 @@ namespace LotuserLib
                             animScoreData._isAnimAddScore = false;
                             animScoreData._timeSpentAnimAddScore = 0;
                             // When the label arrives, its points are counted into the score over
-                            // 0.5 s. A second arrival before that count ends abandons the first
-                            // one's remainder.
+                            // 0.5 s. A second arrival before that count ends carries the first
+                            // one's remainder over.
                             GetInstance().AddToScore(animScoreData._numScoreAnimAdd, 0.5f);
                         }
                     }

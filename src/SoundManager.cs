@@ -107,8 +107,7 @@ namespace LotuserLib
         }
 
         /// <summary>
-        /// Despite its name this stops rather than pauses, so ResumeMusic restarts the track from
-        /// the beginning.
+        /// Pauses the playing track, so ResumeMusic carries on from where it stopped.
         /// </summary>
         public void PauseMusic()
         {
@@ -116,7 +115,7 @@ namespace LotuserLib
             {
                 if (_musicInstance[i] != null && _musicInstance[i].State == SoundState.Playing)
                 {
-                    _musicInstance[i].Stop();
+                    _musicInstance[i].Pause();
                 }
             }
         }

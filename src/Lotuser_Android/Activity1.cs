@@ -688,10 +688,10 @@ namespace Lotuser_Android
         {
             scoreAdaper.NotifyDataSetChanged();
 
-            _lstPlayerScore.Clear();
             // Leading and trailing spaces are trimmed, so "  Bob " is stored as "Bob".
             if (txtAddPlayerName.Text.Trim() != "")
             {
+                _lstPlayerScore.Clear();
                 textName = txtAddPlayerName.Text.Trim();
 
                 AddPlayerScore();

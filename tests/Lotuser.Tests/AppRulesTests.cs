@@ -1,6 +1,7 @@
 using System.Linq;
 using Lotuser_Android;
 using LotuserLib;
+using Microsoft.Xna.Framework.Audio;
 using Phone;
 using Xunit;
 
@@ -51,7 +52,8 @@ namespace Lotuser.Tests
 
             OfferScore(999, 0);
             Do("type txtAddPlayerName    ");
-            Do("tap btnAddNewScore");
+            screen = Do("tap btnAddNewScore");
+            Assert.Equal(100, screen.Split('\n').Count(l => l.Contains("row ")));
             Assert.Equal(100, Game.PlayerScoreManager.Count);
             Assert.DoesNotContain(Game.PlayerScoreManager, p => p.Score == 999);
         }
@@ -97,6 +99,19 @@ namespace Lotuser.Tests
             screen = Do("back");
             Assert.False(SoundManager.CanPlayMusic || SoundManager.GetInstance().IsMusicEnable);
             Assert.Contains("btnPlayGame: Play Game\n", screen);
+        }
+
+        [Fact]
+        public void MusicToggledOffAndOnInThePauseMenuIsPausedThenResumed()
+        {
+            StartGame();
+            SoundEffectInstance music = Field<SoundEffectInstance[]>(SoundManager.GetInstance(), "_musicInstance")[0];
+            Assert.Equal(SoundState.Playing, music.State);
+            Do(Pause);
+            Do(Music);
+            Assert.Equal(SoundState.Paused, music.State);
+            Do(Music);
+            Assert.Equal(SoundState.Playing, music.State);
         }
 
         [Fact]

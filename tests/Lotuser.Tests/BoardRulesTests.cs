@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using LotuserLib;
+using Microsoft.Xna.Framework;
 using Phone;
 using Xunit;
 
@@ -96,24 +97,73 @@ namespace Lotuser.Tests
         }
 
         /// <summary>
-        /// The bonus for a cleared board goes by the total time played against the level number.
+        /// On the game's thread, with any count still running finished and the score at 0.
+        /// </summary>
+        static ScoreManager SettledScore()
+        {
+            ScoreManager score = ScoreManager.GetInstance();
+            score.Update(3000);
+            score.ResetScore();
+            return score;
+        }
+
+        /// <summary>
+        /// The bonus for a cleared board goes by the total time played against the level number, and
+        /// counts up to the bonus and no further.
         /// </summary>
         [Theory]
-        [InlineData(3, 180000, 1100, 3f)]
-        [InlineData(3, 270000, 700, 2.5f)]
-        [InlineData(3, 540000, 500, 2f)]
-        [InlineData(3, 540001, 1100, 1f)]
-        public void ClearedBoardBonusGoesByTimePlayed(int level, long timePlayed, int bonus, float seconds)
+        [InlineData(3, 180000, 1100, 3000)]
+        [InlineData(3, 270000, 700, 2500)]
+        [InlineData(3, 540000, 500, 2000)]
+        [InlineData(3, 540001, 100, 1000)]
+        public void ClearedBoardBonusGoesByTimePlayed(int level, long timePlayed, int bonus, int countMs)
         {
             Board.InitMatrix();
             Game.Level = level;
             Game.TotalTimePlayed = timePlayed;
-            Call(Board, "ProcessWin");
-            ScoreManager score = ScoreManager.GetInstance();
-            Assert.Equal(bonus, Field<int>(score, "_addScore"));
-            Assert.Equal(seconds, Field<float>(score, "_totalAddTimeSecond"));
+            int[] seen = new int[2];
+            PhoneHost.OnGameThread(() =>
+            {
+                ScoreManager score = SettledScore();
+                Call(Board, "ProcessWin");
+                score.Update(countMs - 16);
+                seen[0] = score.Score;
+                score.Update(32);
+                seen[1] = score.Score;
+            });
+            Assert.InRange(seen[0], 1, bonus - 1);
+            Assert.Equal(bonus, seen[1]);
             Assert.Equal(BoardManager.StatusWin.WIN_LVL, Field<BoardManager.StatusWin>(Board, "_isWin"));
             Game.Level = 1;
+        }
+
+        /// <summary>
+        /// The last pair's +10 lands while the bonus still counts: the level ends with both in full.
+        /// </summary>
+        [Fact]
+        public void PointsThatLandDuringACountAreAllAdded()
+        {
+            int end = 0;
+            PhoneHost.OnGameThread(() =>
+            {
+                ScoreManager score = SettledScore();
+                score.AddToScore(1100, 3);
+                score.SetAnimationAddScore(new Vector2(400, 240), 10);
+                for (int ms = 0; ms < 4000; ms += 16)
+                {
+                    score.Update(16);
+                }
+                end = score.Score;
+            });
+            Assert.Equal(1110, end);
+        }
+
+        [Fact]
+        public void TouchOnTheBoardsBottomEdgeSelectsNoTile()
+        {
+            StartGame();
+            Do("touch 100 385");
+            Assert.DoesNotContain(Tiles, t => t.isPressed);
         }
 
         [Fact]

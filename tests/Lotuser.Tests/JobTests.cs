@@ -61,7 +61,7 @@ namespace Lotuser.Tests
             Assert.Equal(BoardManager.StatusWin.WIN_LVL, Field<BoardManager.StatusWin>(Board, "_isWin"));
             WaitFor(() => Game.Level == 2 && ActiveTiles() == 50, 10);
             Assert.Equal(180000, TimeManager.TotalTime);
-            Assert.True(ScoreManager.GetInstance().Score > 0);
+            Assert.Equal(1350, ScoreManager.GetInstance().Score);
 
             PhoneHost.OnGameThread(() => TimeManager.TotalTime = 1000);
             WaitFor(() => Field<BoardManager.StatusWin>(Board, "_isWin") == BoardManager.StatusWin.LOSE, 5);
