@@ -808,9 +808,9 @@ namespace LotuserLib
                 _isPressed[(int)RectID.ADD_TIMER] = true;
             }
 
-            // Touches past the right or bottom edge of the board are ignored.
+            // Touches outside the board, on any side, are ignored.
             // ProcessPressedOnBoard rejects out-of-range indices.
-            if (x - Start_X >= ROW_B * WIDTH_B || y - Start_Y >= COL_B * HEIGHT_B)
+            if (x < Start_X || y < Start_Y || x - Start_X >= ROW_B * WIDTH_B || y - Start_Y >= COL_B * HEIGHT_B)
             {
                 return;
             }
@@ -854,7 +854,7 @@ namespace LotuserLib
                 ProcessAddTimeSecond(60);
             }
 
-            if (x - Start_X >= ROW_B * WIDTH_B || y - Start_Y >= COL_B * HEIGHT_B)
+            if (x < Start_X || y < Start_Y || x - Start_X >= ROW_B * WIDTH_B || y - Start_Y >= COL_B * HEIGHT_B)
             {
                 return;
             }

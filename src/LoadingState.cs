@@ -26,7 +26,7 @@ namespace LotuserLib
 		float rotateSpeed;
 
 		int _timeLoading;
-		bool _isLoadingEnd;
+		volatile bool _isLoadingEnd;
 		bool _isLoadingGame;
 
 		int sw, sh, tw, th;
@@ -89,7 +89,7 @@ namespace LotuserLib
 			_isHasTexture = true;
 
 			// Exceptions are swallowed and the end flag is still set, so a failed load still
-			// leaves the loading screen.
+			// leaves the loading screen; a game that failed to load goes back to the main menu.
 			ParameterizedThreadStart threadStartLoadingTask = new ParameterizedThreadStart((object o) =>
 															  {
 																  try
@@ -113,9 +113,16 @@ namespace LotuserLib
 																  catch (Exception ex)
 																  {
 																  	string t = ex.Message;
+																  	if (_isLoadingGame)
+																  	{
+																  		// Not started, so it has no score to offer.
+																  		GameManager.GetInstance().IsHasScore = false;
+																  		_isLoadingGame = false;
+																  	}
 																  }
 																  // The flag is written from the worker thread and
-																  // read by Update on the game thread.
+																  // read by Update on the game thread; it is volatile,
+																  // so the managers' writes are seen before it.
 																  _isLoadingEnd = true;
 
 																 }

@@ -515,8 +515,6 @@ namespace Lotuser_Android
         /// </summary>
         private void LoadPlayerScore()
         {
-            scoreAdaper.NotifyDataSetChanged();
-
             _lstPlayerScore.Clear();
             ScoreManager.GetInstance().LoadScore();
 
@@ -534,7 +532,7 @@ namespace Lotuser_Android
             {
                 _lstPlayerScore.Add(ScoreToScoreData(p));
             }
-
+            scoreAdaper.NotifyDataSetChanged();
 
             SetAddNewScoreView(false);
         }
@@ -596,6 +594,7 @@ namespace Lotuser_Android
 
                 // The ListView is refilled from the trimmed, sorted list, so it matches what was
                 // saved.
+                _lstPlayerScore.Clear();
                 foreach (PlayerScore p in temp2)
                 {
                     _lstPlayerScore.Add(ScoreToScoreData(p));
@@ -686,12 +685,9 @@ namespace Lotuser_Android
         /// </summary>
         public void ProcessAddNewScore()
         {
-            scoreAdaper.NotifyDataSetChanged();
-
             // Leading and trailing spaces are trimmed, so "  Bob " is stored as "Bob".
             if (txtAddPlayerName.Text.Trim() != "")
             {
-                _lstPlayerScore.Clear();
                 textName = txtAddPlayerName.Text.Trim();
 
                 AddPlayerScore();
@@ -699,6 +695,7 @@ namespace Lotuser_Android
                 txtAddPlayerName.Text = "";
                 
             }
+            scoreAdaper.NotifyDataSetChanged();
         }
 
 

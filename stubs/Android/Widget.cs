@@ -99,15 +99,33 @@ namespace Android.Widget
         {
         }
 
-        public BaseAdapter Adapter { get; set; }
+        BaseAdapter _adapter;
+
+        /// <summary>
+        /// The list takes the adapter's row count when it is set.
+        /// </summary>
+        public BaseAdapter Adapter
+        {
+            get { return _adapter; }
+            set
+            {
+                _adapter = value;
+                value.NotifyDataSetChanged();
+            }
+        }
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
         /// <summary>
-        /// Lays the rows out from the adapter, as Android does before the screen is drawn.
+        /// Lays the rows out from the adapter, as Android does before the screen is drawn. As there, an
+        /// adapter whose row count changed since it last told the list fails the layout.
         /// </summary>
         internal void LayoutRows()
         {
+            if (Adapter != null && Adapter.Count != Adapter.NotifiedCount)
+            {
+                throw new InvalidOperationException("The adapter's rows changed without NotifyDataSetChanged after the change.");
+            }
             RemoveAllViews();
             for (int i = 0; Adapter != null && i < Adapter.Count; i++)
             {
@@ -122,11 +140,14 @@ namespace Android.Widget
 
         public abstract View GetView(int position, View convertView, ViewGroup parent);
 
+        internal int NotifiedCount { get; private set; }
+
         /// <summary>
-        /// The list reads its rows anew each time the screen is laid out, so there is nothing to keep.
+        /// Tells the list the new row count; it reads the rows themselves anew at each layout.
         /// </summary>
         public void NotifyDataSetChanged()
         {
+            NotifiedCount = Count;
         }
     }
 }

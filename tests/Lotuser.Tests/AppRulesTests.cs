@@ -1,7 +1,11 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Lotuser_Android;
 using LotuserLib;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
 using Phone;
 using Xunit;
 
@@ -56,6 +60,11 @@ namespace Lotuser.Tests
             Assert.Equal(100, screen.Split('\n').Count(l => l.Contains("row ")));
             Assert.Equal(100, Game.PlayerScoreManager.Count);
             Assert.DoesNotContain(Game.PlayerScoreManager, p => p.Score == 999);
+
+            Game.TempPlayerScore = null;
+            Do("type txtAddPlayerName Amy");
+            screen = Do("tap btnAddNewScore");
+            Assert.Equal(100, screen.Split('\n').Count(l => l.Contains("row ")));
         }
 
         [Fact]
@@ -112,6 +121,45 @@ namespace Lotuser.Tests
             Assert.Equal(SoundState.Paused, music.State);
             Do(Music);
             Assert.Equal(SoundState.Playing, music.State);
+        }
+
+        [Fact]
+        public void SoundsAndMusicBelowTheirVolumeOffsetPlaySilently()
+        {
+            SoundManager sound = SoundManager.GetInstance();
+            sound.PlaySfx(SoundManager.SFXName.TILE_SELECT, 10);
+            sound.PlayMusic(SoundManager.MUSICName.MUSIC1, true, 5);
+            Assert.Equal(0, Field<SoundEffectInstance[]>(sound, "_sfxInstance")[(int)SoundManager.SFXName.TILE_SELECT].Volume);
+            Assert.Equal(0, Field<SoundEffectInstance[]>(sound, "_musicInstance")[0].Volume);
+            sound.StopMusic();
+        }
+
+        [Fact]
+        public void AGameWhoseContentFailsToLoadGoesBackToTheMainMenu()
+        {
+            // A content folder that holds only the loading screen's own two textures.
+            string part = Path.Combine(AppContext.BaseDirectory, "PartContent", "Textures");
+            Directory.CreateDirectory(part);
+            foreach (string name in new[] { "rotate.xnb", "loading_screen.xnb" })
+            {
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "Content", "Textures", name), Path.Combine(part, name), true);
+            }
+            FieldInfo content = typeof(LoadingState).GetField("_content", BindingFlags.NonPublic | BindingFlags.Instance);
+            ContentManager whole = (ContentManager)content.GetValue(LoadingState.GetInstance());
+            content.SetValue(LoadingState.GetInstance(), new ContentManager(whole.ServiceProvider, "PartContent"));
+            // As after a game whose score was already offered.
+            Game.IsHasScore = true;
+            try
+            {
+                Do("tap btnPlayGame");
+                WaitFor(() => GameManager.CurrentState == GameManager.GAME_STATE.MAIN_MENU && !LoadingScreenUp, 20);
+                Assert.False(Game.IsInGame);
+                Assert.DoesNotContain("gridPopup", Do("show"));
+            }
+            finally
+            {
+                content.SetValue(LoadingState.GetInstance(), whole);
+            }
         }
 
         [Fact]

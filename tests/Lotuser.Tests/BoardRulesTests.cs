@@ -159,11 +159,21 @@ namespace Lotuser.Tests
         }
 
         [Fact]
-        public void TouchOnTheBoardsBottomEdgeSelectsNoTile()
+        public void TouchOnTheBoardsBottomEdgeOrInItsLeftMarginSelectsNoTile()
         {
             StartGame();
             Do("touch 100 385");
             Assert.DoesNotContain(Tiles, t => t.isPressed);
+
+            // On a wide screen the board stands centred, 200 px in; a press on a tile ends in the margin.
+            System.Exception error = null;
+            PhoneHost.OnGameThread(() => error = Record.Exception(() =>
+            {
+                Board.Start_X = 200;
+                Board.OnPressed(238, 38);
+                Board.OnReleased(10, 38);
+            }));
+            Assert.Null(error);
         }
 
         [Fact]
