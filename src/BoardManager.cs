@@ -895,9 +895,8 @@ namespace LotuserLib
 
                 _pSpriteBatch.Draw(_pControlTexture.Texture, _rectDes[(int)RectID.BACKGROUND_V], _rectSrc[(int)RectID.BACKGROUND_V], Color.White);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string strError = e.Message;
             }
             _pSpriteBatch.End();
         }
@@ -937,9 +936,8 @@ namespace LotuserLib
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string strError = e.Message;
             }
             _pSpriteBatch.End();
         }
@@ -987,9 +985,8 @@ namespace LotuserLib
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string strError = e.Message;
             }
             _pSpriteBatch.End();
         }

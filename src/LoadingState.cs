@@ -110,9 +110,8 @@ namespace LotuserLib
 																		FontManager.GetInstance().UnLoadFont();
 																	}
 																  }
-																  catch (Exception ex)
+																  catch (Exception)
 																  {
-																  	string t = ex.Message;
 																  	if (_isLoadingGame)
 																  	{
 																  		// Not started, so it has no score to offer.
@@ -167,9 +166,8 @@ namespace LotuserLib
 				_spriteBatch.Draw(_rotateTexture , new Vector2(sw / 2, sh / 2), null, Color.White, rotation,
 				                   new Vector2(tw / 2, th / 2), scale, SpriteEffects.None, 0f);
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				string t = ex.Message;
 			}
 			_spriteBatch.End();
 		}

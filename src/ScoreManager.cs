@@ -273,9 +273,8 @@ namespace LotuserLib
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string mes = ex.Message;
             }
             
         }
@@ -319,9 +318,8 @@ namespace LotuserLib
                                 }
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            string tet = ex.Message;
                         }
                         writer.Close();
                     }
@@ -374,9 +372,8 @@ namespace LotuserLib
                                     count--;
                                 }
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
-                                string tet = ex.Message;
                             }
                             reader.Close();
                         }

@@ -201,9 +201,8 @@ namespace LotuserLib
                 _musicInstance[(int)MUSICName.MUSIC1] = _music[(int)MUSICName.MUSIC1].CreateInstance();
                 _musicInstance[(int)MUSICName.MUSIC1].IsLooped = true;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                string msg = ex.Message;
             }
             
         }

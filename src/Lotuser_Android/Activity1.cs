@@ -603,9 +603,8 @@ namespace Lotuser_Android
 
                 SetAddNewScoreView(false);
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                string mess = ex.Message;
                 SetAddNewScoreView(false);
             }
 
@@ -722,9 +721,8 @@ namespace Lotuser_Android
              
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string mess = ex.Message;
             }
         }
 
@@ -737,9 +735,8 @@ namespace Lotuser_Android
                 gridGamePageAdmobView.RemoveAllViews();
                 gridEarnCoinAdmob.RemoveAllViews();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string mess = ex.Message;
             }
         }
 
