@@ -1485,7 +1485,7 @@ namespace LotuserLib
             if (ScoreManager.GetInstance().Score > 0)
             {
                 PlayerScore newScore = new PlayerScore();
-                newScore.IsWon = _isWin == StatusWin.WIN_ALL ? true : false;
+                newScore.IsWon = _isWin == StatusWin.WIN_ALL;
                 newScore.PlayerName = "Player Name";
                 newScore.Score = ScoreManager.GetInstance().Score;
                 newScore.GameMode = GameManager.GetInstance().GetCurrentGameMode();

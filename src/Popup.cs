@@ -148,10 +148,10 @@ namespace LotuserLib
             int x = 0, y = 0, width, height;
 
             //BG rectangle
-            width = (int)((_rectSrc[(int)RectSrcID.BG_POPUP].Width * 1f) * GameManager.RatioWidth);
+            width = (int)(_rectSrc[(int)RectSrcID.BG_POPUP].Width * GameManager.RatioWidth);
             // Height is scaled by the width ratio on purpose of aspect: a 400x300 source at
             // RatioWidth 1.5 becomes 600x450.
-            height = (int)((_rectSrc[(int)RectSrcID.BG_POPUP].Height * 1f) * GameManager.RatioWidth);
+            height = (int)(_rectSrc[(int)RectSrcID.BG_POPUP].Height * GameManager.RatioWidth);
             // Centers the panel; on a 1280x720 screen a 600x450 panel lands at (340, 135).
             x = (GameManager.ScreenWidth / 2) - (width / 2);
             y = (GameManager.ScreenHeight / 2) - (height / 2);

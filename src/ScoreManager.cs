@@ -187,7 +187,7 @@ namespace LotuserLib
                 // score rises smoothly without drift. Example: adding 100 over 0.5 s, after 250 ms
                 // the running credit is 250*100/500 = 50.
                 _score -= (int)_tempScore;
-                _tempScore = Math.Min(_addScore, (float)(_timeToAdd * _addScore) / (_totalAddTimeSecond * 1000));
+                _tempScore = Math.Min(_addScore, _timeToAdd * _addScore / (_totalAddTimeSecond * 1000));
                 _score += (int)_tempScore;
                 // The credit is capped at _addScore, so a frame that overshoots the time limit
                 // adds no more than the amount.

@@ -236,7 +236,7 @@ namespace LotuserLib
             }
             // Maps 0-30 onto a range offset by -0.45: 30 gives 0.55 and 15 gives 0.05. Any volume
             // below 13.5 gives 0, as SoundEffectInstance.Volume accepts no negative value.
-            float volumeFloat = Math.Max(0f, ((float)volume / (float)MAX_VOLUME) - 0.45f);
+            float volumeFloat = Math.Max(0f, ((float)volume / MAX_VOLUME) - 0.45f);
             _sfxInstance[(int)sfxName].Volume = volumeFloat;
 
             if (_sfxInstance[(int)sfxName].State != SoundState.Playing)
@@ -304,7 +304,7 @@ namespace LotuserLib
                 return;
             }
             // Music uses a -0.25 offset, so 30 gives 0.75. Any volume below 7.5 gives 0.
-            float volumeFloat = Math.Max(0f, ((float)volume / (float)MAX_VOLUME) - 0.25f);
+            float volumeFloat = Math.Max(0f, ((float)volume / MAX_VOLUME) - 0.25f);
             _musicInstance[(int)musicName].Volume = volumeFloat;
             // A track that is already playing keeps playing, and only the new volume takes effect.
             // The isLoop argument is not used; looping is set once in LoadSound.

@@ -160,7 +160,7 @@ namespace LotuserLib
             // The product is formed before dividing, so the bar shrinks in integer steps; for
             // example with height 500, 90000 ms spent of 180000 leaves 500 - 45000000/180000 =
             // 250.
-            _rect_timeline.Height = _height - (int)_timeSpent * _height / TotalTime;
+            _rect_timeline.Height = _height - _timeSpent * _height / TotalTime;
 
             if (_timeSpent >= TotalTime)
             {
@@ -198,7 +198,7 @@ namespace LotuserLib
         {           
             // Total shown in minutes, for example 180000 becomes "3"; a non-whole value such as
             // 1.5 is left-aligned instead of centred.
-            string timerTotalStr = ((float)TotalTime / (1.0f * 60 * 1000)).ToString();
+            string timerTotalStr = (TotalTime / (1.0f * 60 * 1000)).ToString();
             FontManager.Alignment fontAlignTotal = (TotalTime % (60 * 1000) == 0) ? FontManager.Alignment.Center : FontManager.Alignment.Left;
             // Remaining whole seconds, truncated by integer division; 14500 ms shows as 14.
             FontManager.GetInstance().DrawString(((TotalTime - _timeSpent) / 1000).ToString(), _rectTimerStart, FontManager.Alignment.Center, Color.White, FontManager.FONT_NAME.NORMAL);
