@@ -68,10 +68,21 @@ namespace LotuserLib
         }
 
         static private ScoreManager _instance;
-        public static ScoreManager GetInstance() { if (_instance == null)
+        public static ScoreManager GetInstance()
+        {
+            if (_instance == null)
             {
                 _instance = new ScoreManager();
-            } return _instance; }        public static void ReleaseInstance() { _instance = null; }        private ScoreManager() 
+            }
+            return _instance;
+        }
+
+        public static void ReleaseInstance()
+        {
+            _instance = null;
+        }
+
+        private ScoreManager()
         {
             _lsSourceAnimScore = new List<AnimScoreData>();
             _lsProcessedAnimScore = new List<AnimScoreData>();

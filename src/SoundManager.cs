@@ -71,9 +71,24 @@ namespace LotuserLib
         #endregion
 
         #region Supported methods
-        public static SoundManager GetInstance() { if (_instance == null) {
+        public static SoundManager GetInstance()
+        {
+            if (_instance == null)
+            {
                 _instance = new SoundManager();
-            } return _instance; }        public static void ReleaseInstance() { _instance = null; }        private SoundManager() { }
+            }
+            return _instance;
+        }
+
+        public static void ReleaseInstance()
+        {
+            _instance = null;
+        }
+
+        private SoundManager()
+        {
+        }
+
         public int Init(ContentManager content)
         {
             _contentManager = content;
