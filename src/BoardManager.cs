@@ -50,8 +50,8 @@ namespace LotuserLib
         bool _isShowHint = false;
         int _timeWaitShowHint = 0;
         int _timeCountToShowHint = 0;
-        bool _isShowRemineTimer = false;
-        int _timeWaitShowRemineTimer = 0;
+        bool _isShowRemindTimer = false;
+        int _timeWaitShowRemindTimer = 0;
         public static int NumControl = 2;
         public int _countPathAvailable = 0;
         public int ROW_B = 10, COL_B = 5;
@@ -325,15 +325,15 @@ namespace LotuserLib
             _pControlTexture.RectSrcMap.TryGetValue("win_win", out _rectSrc[(int)RectID.WIN_WIN]);
             // The win and lose images are centred in the area above the bottom bar. On 800 x 480
             // with the 60 px bar, the centre sits at y = 240 - 30.
-            int _tmpX = GameManager.ScreenWidth / 2 - _rectSrc[(int)RectID.WIN_WIN].Width / 2;
-            int _tmpY = GameManager.ScreenHeight / 2 - _rectSrc[(int)RectID.WIN_WIN].Height / 2 - _rectDes[(int)RectID.BACKGROUND_H].Height / 2;
-            _rectDes[(int)BoardManager.RectID.WIN_WIN] = new Rectangle(_tmpX, _tmpY,
+            int x = GameManager.ScreenWidth / 2 - _rectSrc[(int)RectID.WIN_WIN].Width / 2;
+            int y = GameManager.ScreenHeight / 2 - _rectSrc[(int)RectID.WIN_WIN].Height / 2 - _rectDes[(int)RectID.BACKGROUND_H].Height / 2;
+            _rectDes[(int)BoardManager.RectID.WIN_WIN] = new Rectangle(x, y,
                                                 _rectSrc[(int)RectID.WIN_WIN].Width, _rectSrc[(int)RectID.WIN_WIN].Height);
 
             _pControlTexture.RectSrcMap.TryGetValue("win_lose", out _rectSrc[(int)RectID.WIN_LOSE]);
-            _tmpX = GameManager.ScreenWidth / 2 - _rectSrc[(int)RectID.WIN_LOSE].Width / 2;
-            _tmpY = GameManager.ScreenHeight / 2 - _rectSrc[(int)RectID.WIN_LOSE].Height / 2 - _rectDes[(int)RectID.BACKGROUND_H].Height / 2;
-            _rectDes[(int)BoardManager.RectID.WIN_LOSE] = new Rectangle(_tmpX, _tmpY,
+            x = GameManager.ScreenWidth / 2 - _rectSrc[(int)RectID.WIN_LOSE].Width / 2;
+            y = GameManager.ScreenHeight / 2 - _rectSrc[(int)RectID.WIN_LOSE].Height / 2 - _rectDes[(int)RectID.BACKGROUND_H].Height / 2;
+            _rectDes[(int)BoardManager.RectID.WIN_LOSE] = new Rectangle(x, y,
                                                         _rectSrc[(int)RectID.WIN_LOSE].Width, _rectSrc[(int)RectID.WIN_LOSE].Height);
 
             _pControlTexture.RectSrcMap.TryGetValue("addtimer", out _rectSrc[(int)RectID.ADD_TIMER]);
@@ -448,17 +448,17 @@ namespace LotuserLib
                     if (_timeCountToShowHint >= 15000)
                     {
                         _timeCountToShowHint = 0;
-                        ShowRemineHint();
+                        ShowRemindHint();
                     }
                 }
                 // The add-time reminder blinks every 495 ms. Selected-tile glow toggles every 990
                 // ms.
-                if (_isShowRemineTimer)
+                if (_isShowRemindTimer)
                 {
-                    _timeWaitShowRemineTimer += deltaTime;
-                    if (_timeWaitShowRemineTimer >= 495)
+                    _timeWaitShowRemindTimer += deltaTime;
+                    if (_timeWaitShowRemindTimer >= 495)
                     {
-                        _timeWaitShowRemineTimer = 0;
+                        _timeWaitShowRemindTimer = 0;
                         _isPressed[(int)RectID.ADD_TIMER] = !_isPressed[(int)RectID.ADD_TIMER];
                     }
                 }
@@ -521,30 +521,30 @@ namespace LotuserLib
                 }
             }
 
-            EndShowRemineHint();
-            EndShowRemineTimer();
+            EndShowRemindHint();
+            EndShowRemindTimer();
         }
 
-        public void ShowRemineTimer()
+        public void ShowRemindTimer()
         {
-            _isShowRemineTimer = true;
+            _isShowRemindTimer = true;
             _isPressed[(int)RectID.ADD_TIMER] = true;
         }
 
-        public void EndShowRemineTimer()
+        public void EndShowRemindTimer()
         {
-            _isShowRemineTimer = false;
+            _isShowRemindTimer = false;
             _isPressed[(int)RectID.ADD_TIMER] = false;
         }
 
-        public void ShowRemineHint()
+        public void ShowRemindHint()
         {
             _isShowHint = true;
             _isPressed[(int)RectID.HINT] = true;
             SoundManager.GetInstance().PlaySfx(SoundManager.SFXName.TILE_HINT);
         }
 
-        public void EndShowRemineHint()
+        public void EndShowRemindHint()
         {
             _isShowHint = false;
             _isPressed[(int)RectID.HINT] = false;
@@ -1453,7 +1453,7 @@ namespace LotuserLib
         /// </summary>
         void ProcessEaten(CTile tile1, CTile tile2)
         {
-            EndShowRemineHint();
+            EndShowRemindHint();
             ProcessEatenWithLevel(tile1, tile2);
             ResetMatrixBoardPressedAndHint();
             SoundManager.GetInstance().PlaySfx(SoundManager.SFXName.TILE_EAT_SUCCESS);
@@ -1559,7 +1559,7 @@ namespace LotuserLib
                 ShowNotEnoughCoin(5.ToString());
                 return;
             }
-            EndShowRemineHint();
+            EndShowRemindHint();
             CoinManager.GetInstance().SetRemoveCoinAnim(5);
             for (int i = 0; i < ROW_B * COL_B; i++)
             {

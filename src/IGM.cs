@@ -132,35 +132,35 @@ namespace LotuserLib
 			_rectDes[(int)RectDesID.BG_IGM] = new Rectangle(x, y, w, h);
 			// Button positions are offsets inside the panel, scaled and then added to the panel's
 			// centred origin.
-			int _x = x + (int)(_rectDes[(int)RectDesID.BTN_RESUME].X * ratioW);
-			int _y = y + (int)(_rectDes[(int)RectDesID.BTN_RESUME].Y * ratioW);
-			_rectDes[(int)RectDesID.BTN_RESUME].X = _x;
-			_rectDes[(int)RectDesID.BTN_RESUME].Y = _y;
+			int btnX = x + (int)(_rectDes[(int)RectDesID.BTN_RESUME].X * ratioW);
+			int btnY = y + (int)(_rectDes[(int)RectDesID.BTN_RESUME].Y * ratioW);
+			_rectDes[(int)RectDesID.BTN_RESUME].X = btnX;
+			_rectDes[(int)RectDesID.BTN_RESUME].Y = btnY;
 			_rectDes[(int)RectDesID.BTN_RESUME].Width = (int)(_rectDes[(int)RectDesID.BTN_RESUME].Width * ratioW);
 			_rectDes[(int)RectDesID.BTN_RESUME].Height = (int)(_rectDes[(int)RectDesID.BTN_RESUME].Height * ratioW);
 
-			_posBtnText[(int)RectDesID.BTN_RESUME] = new Vector2(_x + (int)(55 * ratioW), _y + (int)(12 * ratioW));
+			_posBtnText[(int)RectDesID.BTN_RESUME] = new Vector2(btnX + (int)(55 * ratioW), btnY + (int)(12 * ratioW));
 
-			_x = x + (int)(_rectDes[(int)RectDesID.BTN_MAIN_MENU].X * ratioW);
-			_y = y + (int)(_rectDes[(int)RectDesID.BTN_MAIN_MENU].Y * ratioW);
-			_rectDes[(int)RectDesID.BTN_MAIN_MENU].X = _x;
-			_rectDes[(int)RectDesID.BTN_MAIN_MENU].Y = _y;
+			btnX = x + (int)(_rectDes[(int)RectDesID.BTN_MAIN_MENU].X * ratioW);
+			btnY = y + (int)(_rectDes[(int)RectDesID.BTN_MAIN_MENU].Y * ratioW);
+			_rectDes[(int)RectDesID.BTN_MAIN_MENU].X = btnX;
+			_rectDes[(int)RectDesID.BTN_MAIN_MENU].Y = btnY;
 			_rectDes[(int)RectDesID.BTN_MAIN_MENU].Width = (int)(_rectDes[(int)RectDesID.BTN_MAIN_MENU].Width * ratioW);
 			_rectDes[(int)RectDesID.BTN_MAIN_MENU].Height = (int)(_rectDes[(int)RectDesID.BTN_MAIN_MENU].Height * ratioW);
-			_posBtnText[(int)RectDesID.BTN_MAIN_MENU] = new Vector2(_x + (int)(40 * ratioW), _y + (int)(12 * ratioW));
+			_posBtnText[(int)RectDesID.BTN_MAIN_MENU] = new Vector2(btnX + (int)(40 * ratioW), btnY + (int)(12 * ratioW));
 
 
-			_x = x + (int)(_rectDes[(int)RectDesID.MUSIC].X * ratioW);
-			_y = y + (int)(_rectDes[(int)RectDesID.MUSIC].Y * ratioW);
-			_rectDes[(int)RectDesID.MUSIC].X = _x;
-			_rectDes[(int)RectDesID.MUSIC].Y = _y;
+			btnX = x + (int)(_rectDes[(int)RectDesID.MUSIC].X * ratioW);
+			btnY = y + (int)(_rectDes[(int)RectDesID.MUSIC].Y * ratioW);
+			_rectDes[(int)RectDesID.MUSIC].X = btnX;
+			_rectDes[(int)RectDesID.MUSIC].Y = btnY;
 			_rectDes[(int)RectDesID.MUSIC].Width = (int)(_rectDes[(int)RectDesID.MUSIC].Width * ratioW);
 			_rectDes[(int)RectDesID.MUSIC].Height = (int)(_rectDes[(int)RectDesID.MUSIC].Height * ratioW);
 
-			_x = x + (int)(_rectDes[(int)RectDesID.SFX].X * ratioW);
-			_y = y + (int)(_rectDes[(int)RectDesID.SFX].Y * ratioW);
-			_rectDes[(int)RectDesID.SFX].X = _x;
-			_rectDes[(int)RectDesID.SFX].Y = _y;
+			btnX = x + (int)(_rectDes[(int)RectDesID.SFX].X * ratioW);
+			btnY = y + (int)(_rectDes[(int)RectDesID.SFX].Y * ratioW);
+			_rectDes[(int)RectDesID.SFX].X = btnX;
+			_rectDes[(int)RectDesID.SFX].Y = btnY;
 			_rectDes[(int)RectDesID.SFX].Width = (int)(_rectDes[(int)RectDesID.SFX].Width * ratioW);
 			_rectDes[(int)RectDesID.SFX].Height = (int)(_rectDes[(int)RectDesID.SFX].Height * ratioW);
 

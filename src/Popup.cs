@@ -66,7 +66,7 @@ namespace LotuserLib
         private Vector2 _posBodyMsg;
 
 
-        private string _msgTile;
+        private string _msgTitle;
         private string _msgBody;
         private string _txtCancel;
         private string _txtOk;
@@ -199,7 +199,7 @@ namespace LotuserLib
         }
         private void InitText()
         {
-            _msgTile = "This is a Title";
+            _msgTitle = "This is a Title";
             _msgBody = "This is a body line \n This is a body line";
             _txtCancel = "Cancel";
             _txtOk = "Ok";
@@ -231,7 +231,7 @@ namespace LotuserLib
         public void Show(string title, string body, bool isShow, LOCATION location)
         {
             _isShow = isShow;
-            _msgTile = title;
+            _msgTitle = title;
             _msgBody = body;
             // The location is handed back through CallBack so one handler can tell which question
             // the user answered.
@@ -251,7 +251,7 @@ namespace LotuserLib
         public void Show(string body, bool isShow, LOCATION location)
         {
             _isShow = isShow;
-            _msgTile = "Information";
+            _msgTitle = "Information";
             _msgBody = body;
             _location = location;
             int x = GameManager.ScreenWidth / 2 - 180;
@@ -315,7 +315,7 @@ namespace LotuserLib
 
             FontManager.GetInstance().DrawString(_txtOk, _rectDes[(int)RectDesID.BTN_OK], FontManager.Alignment.Center, Color.Yellow, FontManager.FONT_NAME.NORMAL);
             FontManager.GetInstance().DrawString(_txtCancel, _rectDes[(int)RectDesID.BTN_CANCEL], FontManager.Alignment.Center, Color.Yellow, FontManager.FONT_NAME.NORMAL);
-            FontManager.GetInstance().DrawString(_msgTile, _rectDes[(int)RectDesID.TXT_TILE], FontManager.Alignment.Center, Color.Red, FontManager.FONT_NAME.LARGE);
+            FontManager.GetInstance().DrawString(_msgTitle, _rectDes[(int)RectDesID.TXT_TILE], FontManager.Alignment.Center, Color.Red, FontManager.FONT_NAME.LARGE);
             FontManager.GetInstance().DrawString(_msgBody, _rectDes[(int)RectDesID.TXT_BODY], FontManager.Alignment.Center, Color.White, FontManager.FONT_NAME.NORMAL);
         }
 

@@ -34,7 +34,7 @@ namespace LotuserLib
         private int _score;
         
         private SpriteBatch _spriteBatch;
-        private Rectangle _rectTile;
+        private Rectangle _rectTitle;
         private Rectangle _rectScore;
         private int _timeToAdd;
         private float _tempScore;
@@ -96,7 +96,7 @@ namespace LotuserLib
 
             _spriteBatch = GameManager.GetInstance().m_SpriteBatch;
             // Initialize rectangle
-            _rectTile = new Rectangle(GameManager.ScreenWidth - 160, GameManager.ScreenHeight - 70, 200, 40);
+            _rectTitle = new Rectangle(GameManager.ScreenWidth - 160, GameManager.ScreenHeight - 70, 200, 40);
             _rectScore = new Rectangle(GameManager.ScreenWidth - 160, GameManager.ScreenHeight - 40, 200, 40);
             _timeActiveAnimAddScore = 2640;
             ResetScore();
@@ -162,7 +162,7 @@ namespace LotuserLib
         }
 
         //Remove Processed data
-        private void ProcessCleatAnimScore()
+        private void ProcessClearAnimScore()
         {
             for (int i = 0; i < _lsProcessedAnimScore.Count; i++)
             {
@@ -174,7 +174,7 @@ namespace LotuserLib
         }
         public void Update(int deltaTime)
         {
-            ProcessCleatAnimScore();
+            ProcessClearAnimScore();
             //Process source Animation AddScore
             if (_lsSourceAnimScore.Count > 0)
             {
@@ -265,7 +265,7 @@ namespace LotuserLib
             try
             {
                 FontManager.GetInstance().DrawString(Score.ToString(), _rectScore, FontManager.Alignment.Center, Color.White, FontManager.FONT_NAME.LARGE);
-                FontManager.GetInstance().DrawString("SCORE", _rectTile, FontManager.Alignment.Center, Color.White, FontManager.FONT_NAME.NORMAL);
+                FontManager.GetInstance().DrawString("SCORE", _rectTitle, FontManager.Alignment.Center, Color.White, FontManager.FONT_NAME.NORMAL);
                 if (_lsProcessedAnimScore.Count > 0)
                 {
                     foreach (var animScoreData in _lsProcessedAnimScore)

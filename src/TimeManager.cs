@@ -166,7 +166,7 @@ namespace LotuserLib
             {
                 SoundManager.GetInstance().StopSfx(SoundManager.SFXName.TIMER_COUNT);
                 _isPlayedTimerCount = false;
-                BoardManager.GetInstance().EndShowRemineTimer();
+                BoardManager.GetInstance().EndShowRemindTimer();
                 IsEndTime = true;
             }
 
@@ -178,7 +178,7 @@ namespace LotuserLib
                 if (_isPlayedTimerCount == false && IsEndTime == false)
                 {
                     SoundManager.GetInstance().PlaySfx(SoundManager.SFXName.TIMER_COUNT);
-                    BoardManager.GetInstance().ShowRemineTimer();
+                    BoardManager.GetInstance().ShowRemindTimer();
                     _isPlayedTimerCount = true;
 
                 }
@@ -189,7 +189,7 @@ namespace LotuserLib
                 {
                     SoundManager.GetInstance().StopSfx(SoundManager.SFXName.TIMER_COUNT);
                     _isPlayedTimerCount = false;
-                    BoardManager.GetInstance().EndShowRemineTimer();
+                    BoardManager.GetInstance().EndShowRemindTimer();
                 }
             }
         }

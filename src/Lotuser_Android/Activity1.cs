@@ -63,7 +63,7 @@ namespace Lotuser_Android
         LinearLayout gridAddNewScore;
         EditText txtAddPlayerName;
         Button btnAddNewScore;
-        PlayerScoreView scoreAdaper;
+        PlayerScoreView scoreAdapter;
 
         LinearLayout gridShop;
         RelativeLayout ShopPage;
@@ -87,7 +87,7 @@ namespace Lotuser_Android
         Game1 gameInstance;
 
         string textName = "";
-        public static bool _isAbmobClicked = false;
+        public static bool _isAdmobClicked = false;
         public bool _isAddCoinAdmob = false;
         public static bool isPopUpActived = false;
         /// <summary>
@@ -219,8 +219,8 @@ namespace Lotuser_Android
 
             // The adapter holds _lstPlayerScore itself. That list must be cleared and refilled in
             // place, never replaced, or the ListView keeps showing the old one.
-            scoreAdaper = new PlayerScoreView(this, this.LayoutInflater, _lstPlayerScore);
-            lstViewPlayerScore.Adapter = scoreAdaper;
+            scoreAdapter = new PlayerScoreView(this, this.LayoutInflater, _lstPlayerScore);
+            lstViewPlayerScore.Adapter = scoreAdapter;
             lstViewPlayerScore.ItemClick += delegate(object sender, AdapterView.ItemClickEventArgs e)
             {
             };
@@ -532,7 +532,7 @@ namespace Lotuser_Android
             {
                 _lstPlayerScore.Add(ScoreToScoreData(p));
             }
-            scoreAdaper.NotifyDataSetChanged();
+            scoreAdapter.NotifyDataSetChanged();
 
             SetAddNewScoreView(false);
         }
@@ -694,7 +694,7 @@ namespace Lotuser_Android
                 txtAddPlayerName.Text = "";
                 
             }
-            scoreAdaper.NotifyDataSetChanged();
+            scoreAdapter.NotifyDataSetChanged();
         }
 
 

@@ -94,11 +94,11 @@ namespace Lotuser.Tests
             EarnCoins(3);
             StartGame();
             PhoneHost.OnGameThread(() => TimeManager.TotalTime = 20000);
-            WaitFor(() => Field<bool>(Board, "_isShowRemineTimer"), 20);
+            WaitFor(() => Field<bool>(Board, "_isShowRemindTimer"), 20);
             Do(AddTime);
             Assert.Equal(0, CoinManager.GetInstance().Coin);
             Assert.Equal(80000, TimeManager.TotalTime);
-            WaitFor(() => !Field<bool>(Board, "_isShowRemineTimer"), 5);
+            WaitFor(() => !Field<bool>(Board, "_isShowRemindTimer"), 5);
             Assert.False(PopupShown);
         }
 
