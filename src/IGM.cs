@@ -119,10 +119,9 @@ namespace LotuserLib
 		/// </summary>
 		void InitBtn()
 		{
-			// ratioH is not used; heights and vertical offsets also use ratioW. On a 1280x720
-			// screen ratioW is 1.6, so a 100-wide design button becomes 160 wide.
+			// Heights and vertical offsets also use ratioW. On a 1280x720 screen ratioW is 1.6, so a
+			// 100-wide design button becomes 160 wide.
 			float ratioW = (float)GameManager.ScreenWidth / 800;
-			float ratioH = (float)GameManager.ScreenHeight / 480;
 			int x, y, w, h;
 
 			w = (int)(_rectSrc[(int)RectSrcID.BG_IGM].Width * ratioW);
@@ -168,7 +167,7 @@ namespace LotuserLib
 		void InitText()
 		{
 
-			_txtMainMenu = " " + "Main Menu";
+			_txtMainMenu = " Main Menu";
             _txtResume = "Resume";
 
 		}
