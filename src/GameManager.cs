@@ -296,7 +296,7 @@ namespace LotuserLib
 			LoadGame();
 			CoinManager.GetInstance().LoadCoin();
 			BoardManager.GetInstance().StartGame();
-			SoundManager.GetInstance().PlayMusic(SoundManager.MUSICName.MUSIC1, true, 30);
+			SoundManager.GetInstance().PlayMusic(SoundManager.MUSICName.MUSIC1, true, SoundManager.MAX_VOLUME);
 		}
 
 		/// <summary>
