@@ -307,9 +307,9 @@ namespace LotuserLib
 
             _pControlTexture.RectSrcMap.TryGetValue("hint", out _rectSrc[(int)RectID.HINT]);
             _pControlTexture.RectSrcMap.TryGetValue("hint_glow", out _rectSrcGlow[(int)RectID.HINT]);
-            _rectDes[(int)BoardManager.RectID.HINT] = new Rectangle(GameManager.ScreenWidth - 175, GameManager.ScreenHeight - 60, 65, 60);
+            _rectDes[(int)RectID.HINT] = new Rectangle(GameManager.ScreenWidth - 175, GameManager.ScreenHeight - 60, 65, 60);
 
-            _rectDes[(int)BoardManager.RectID.PAUSE] = new Rectangle(0, GameManager.ScreenHeight - 60, 60, 60);
+            _rectDes[(int)RectID.PAUSE] = new Rectangle(0, GameManager.ScreenHeight - 60, 60, 60);
             _pControlTexture.RectSrcMap.TryGetValue("pause", out _rectSrc[(int)RectID.PAUSE]);
             _pControlTexture.RectSrcMap.TryGetValue("pause_glow", out _rectSrcGlow[(int)RectID.PAUSE]);
 
@@ -319,21 +319,21 @@ namespace LotuserLib
             _pControlTexture.RectSrcMap.TryGetValue("bg1", out _rectSrc[(int)RectID.BACKGROUND_H]);
             _pControlTexture.RectSrcMap.TryGetValue("bg3", out _rectSrc[(int)RectID.BACKGROUND_V]);
 
-            _rectDes[(int)BoardManager.RectID.BACKGROUND_V] = new Rectangle(GameManager.ScreenWidth - 30, 0, 30, GameManager.ScreenHeight - 60);
-            _rectDes[(int)BoardManager.RectID.BACKGROUND_H] = new Rectangle(0, GameManager.ScreenHeight - 60, GameManager.ScreenWidth, 60);
+            _rectDes[(int)RectID.BACKGROUND_V] = new Rectangle(GameManager.ScreenWidth - 30, 0, 30, GameManager.ScreenHeight - 60);
+            _rectDes[(int)RectID.BACKGROUND_H] = new Rectangle(0, GameManager.ScreenHeight - 60, GameManager.ScreenWidth, 60);
 
             _pControlTexture.RectSrcMap.TryGetValue("win_win", out _rectSrc[(int)RectID.WIN_WIN]);
             // The win and lose images are centred in the area above the bottom bar. On 800 x 480
             // with the 60 px bar, the centre sits at y = 240 - 30.
             int x = GameManager.ScreenWidth / 2 - _rectSrc[(int)RectID.WIN_WIN].Width / 2;
             int y = GameManager.ScreenHeight / 2 - _rectSrc[(int)RectID.WIN_WIN].Height / 2 - _rectDes[(int)RectID.BACKGROUND_H].Height / 2;
-            _rectDes[(int)BoardManager.RectID.WIN_WIN] = new Rectangle(x, y,
+            _rectDes[(int)RectID.WIN_WIN] = new Rectangle(x, y,
                                                 _rectSrc[(int)RectID.WIN_WIN].Width, _rectSrc[(int)RectID.WIN_WIN].Height);
 
             _pControlTexture.RectSrcMap.TryGetValue("win_lose", out _rectSrc[(int)RectID.WIN_LOSE]);
             x = GameManager.ScreenWidth / 2 - _rectSrc[(int)RectID.WIN_LOSE].Width / 2;
             y = GameManager.ScreenHeight / 2 - _rectSrc[(int)RectID.WIN_LOSE].Height / 2 - _rectDes[(int)RectID.BACKGROUND_H].Height / 2;
-            _rectDes[(int)BoardManager.RectID.WIN_LOSE] = new Rectangle(x, y,
+            _rectDes[(int)RectID.WIN_LOSE] = new Rectangle(x, y,
                                                         _rectSrc[(int)RectID.WIN_LOSE].Width, _rectSrc[(int)RectID.WIN_LOSE].Height);
 
             _pControlTexture.RectSrcMap.TryGetValue("addtimer", out _rectSrc[(int)RectID.ADD_TIMER]);

@@ -280,7 +280,7 @@ namespace LotuserLib
         {
             try
             {
-                for (int i = 0; i < (int)SoundManager.MUSICName.TOTAL; i++)
+                for (int i = 0; i < (int)MUSICName.TOTAL; i++)
                 {
                     if (_musicInstance[i] != null && _musicInstance[i].State != SoundState.Stopped)
                     {

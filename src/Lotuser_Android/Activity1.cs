@@ -94,7 +94,7 @@ namespace Lotuser_Android
         /// Static, so the back-key path and the popup buttons share one record of what the popup is
         /// asking.
         /// </summary>
-        public static Activity1.LOCATION curLocation;
+        public static LOCATION curLocation;
 
         /// <summary>
         /// Tracks the add-name panel so back can close it before leaving the page.
@@ -372,7 +372,7 @@ namespace Lotuser_Android
         /// curLocation says which question the popup asked, so the same two buttons can run
         /// different actions. The popup is always closed afterwards.
         /// </summary>
-        void _popUpControl_OkOrYesClicked(Activity1.LOCATION location)
+        void _popUpControl_OkOrYesClicked(LOCATION location)
         {
             switch (location)
             {
@@ -407,7 +407,7 @@ namespace Lotuser_Android
             }
             DisableMessage();
         }
-        void _popUpControl_CancelOrNoClicked(Activity1.LOCATION location)
+        void _popUpControl_CancelOrNoClicked(LOCATION location)
         {
             switch (location)
             {
