@@ -348,9 +348,8 @@ namespace LotuserLib
         /// </summary>
         void RandomBackground()
         {
-            int tmp = 0;
             Random r = new Random();
-            tmp = r.Next(_pSetTextureBg.TotalTextureInSet - 1);
+            int tmp = r.Next(_pSetTextureBg.TotalTextureInSet - 1);
             _pSetTextureBg.RectSrcMap.TryGetValue(string.Format("background{0}", tmp), out _rectSrc[(int)RectID.BACKGROUND]);
             _rectDes[(int)RectID.BACKGROUND] = new Rectangle(0, 0, GameManager.ScreenWidth, GameManager.ScreenHeight);
         }

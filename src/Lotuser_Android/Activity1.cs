@@ -522,8 +522,7 @@ namespace Lotuser_Android
             // stored order, because OrderByDescending is stable.
             if(GameManager.GetInstance().PlayerScoreManager.Count > 100)
             {
-                List<PlayerScore> temp=new List<PlayerScore>();
-                temp.AddRange(GameManager.GetInstance().PlayerScoreManager.OrderByDescending(p=>p.Score).Take(100).ToList());
+                List<PlayerScore> temp = GameManager.GetInstance().PlayerScoreManager.OrderByDescending(p=>p.Score).Take(100).ToList();
                 GameManager.GetInstance().PlayerScoreManager.Clear();
                 GameManager.GetInstance().PlayerScoreManager.AddRange(temp);
             } 
@@ -555,8 +554,7 @@ namespace Lotuser_Android
                 }
                 int index = -1;
 
-                List<PlayerScore> temp = new List<PlayerScore>();
-                temp.AddRange(GameManager.GetInstance().PlayerScoreManager);                
+                List<PlayerScore> temp = new List<PlayerScore>(GameManager.GetInstance().PlayerScoreManager);
                 
                 for (int i = 0; i < temp.Count; i++)
                 {
